@@ -38,6 +38,14 @@ public class Level : MonoBehaviour
         }
     }
 
+    public void Start()
+    {
+        if (MainLogic.ChallengeData != null)
+        {
+            ParseXml(MainLogic.ChallengeData.File);
+        }
+    }
+
     /// <summary>
     /// Text elements get the NEXT_LEVEL_OFFSET width, which keeps tutorial text as wide as the gap
     /// the level labels use.
@@ -95,9 +103,8 @@ public class Level : MonoBehaviour
             AddBoundaryElements(start, end);
         }
 
-        // Relative heights start counting from the window start, so "+5" on the first element
-        // inside a challenge means start + 5.
-        float prevHeight = start;
+        // Relative heights chain from 0 through the whole file, whatever the window.
+        float prevHeight = 0;
 
         foreach (XmlNode node in xmlDocument.ChildNodes[0].ChildNodes)
         {
@@ -530,10 +537,6 @@ public class Level : MonoBehaviour
                 minDelta = delta;
             }
         }
-
-        // The signed minimum is turned into its absolute value, so the shift only ever moves
-        // elements down.
-        minDelta = Math.Abs(minDelta);
 
         // With no non-coin elements the distance stays infinite and every element would be moved
         // down by infinity.

@@ -56,8 +56,7 @@ public class LevelElement : MonoBehaviour
     public string TextAlign = "left";
     public string TextColor = "current";
 	/// <summary>
-	/// Only a field default. Init() sets this again and falls back to 0, not 20, when there is no
-	/// challenge.
+	/// The level file's COLOR, else the challenge's default colour, else 20 outside challenges.
 	/// </summary>
 	public int ElementColor = MainLogic.ChallengeData != null? MainLogic.ChallengeData.DefaultColor : 20;
 	public Vector2 Scale = Vector2.one;
@@ -118,7 +117,6 @@ public class LevelElement : MonoBehaviour
 			m_bWhiteElements = true;
 		}
 
-		ElementColor = MainLogic.ChallengeData == null? 0 : MainLogic.ChallengeData.DefaultColor;
 		// mult is not used below.
 		float mult = Screen.height / 800.0f;
 		float pos = Position, rot = 90, ext = 0;
@@ -289,15 +287,14 @@ public class LevelElement : MonoBehaviour
 
     public void UpdateScale(float update)
     {
-        // i is always 0, so only the X scale is changed. It stores the rounded font size, not the
-        // input.
+        // i is always 0, so only the X scale is changed.
         int i = 0;
 
         int s = (int)(update*2.4f);
 
         m_objTextMeshShadow.fontSize = s;
         m_objTextMesh.fontSize = s;
-        Scale[i] = s;
+        Scale[i] = update;
     }
 
 	void CreateTextShadow (TextMesh original)

@@ -147,12 +147,10 @@ public class MainLogic : MonoBehaviour
 		} else 
 		{
 			Camera.main.backgroundColor = ConstantManager.BK_COLORS[0];
+			CurrentHeight = 0f;
 		}
 		
 		IncreasingYSpeed = STARTING_SPEED;
-		// Set after the challenge block, so the StartingPoint assigned above is always overwritten
-		// and a run always starts at 0.
-		CurrentHeight = 0f;
 		UserManager.NewGame = true;
 		WaitingForPayment = false;
 		JustCompletedTutorial = false;
@@ -380,6 +378,13 @@ public class MainLogic : MonoBehaviour
 		{
 			RollingBackground.Speed = new Vector3(0, IncreasingYSpeed * Time.timeScale, 0);
 			CurrentHeight += IncreasingYSpeed * Time.timeScale;
+		}
+
+		// A challenge is won once, when its end is reached.
+		if (ChallengeData != null && !m_bWon && CurrentHeight >= ChallengeData.EndPoint)
+		{
+			m_bWon = true;
+			WinGame();
 		}
 
 		if (!TutorialMode) 

@@ -145,8 +145,6 @@ public class RollingBackground : MonoBehaviour
 
             if (MainLogic.CurrentHeight > MainLogic.ChallengeData.EndPoint - NEXT_LEVEL_OFFSET)
                 col = ConstantManager.BK_COLORS[MainLogic.ChallengeData.NextColor];
-			// The chosen challenge color is always replaced with white here.
-			col = Color.white;
             renderer.color = col;
         }
         else
