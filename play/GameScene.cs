@@ -88,9 +88,10 @@ public static class GameScene
         }
     }
 
+    /// <summary>The game has left this screen (for another, or to load this one again).</summary>
     public static bool Left()
     {
-        return Application.loadedLevelName != Screen;
+        return !Engine.Running;
     }
 
     /// <summary>What a player sees, on one line.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -9,23 +10,29 @@ using Xunit;
 /// <summary>Starts the game as a fresh run of the program would, and drives it as a player does.</summary>
 public static class Game
 {
+    private static Dictionary<FieldInfo, object> s_statics;
+
     public static void Start(int? challenge = null, string screen = "GameScreen", bool tutorialPlayed = true)
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "game-prefs.txt"));
         // The game's statics back to their first values, as in a new process.
-        foreach (Type type in typeof(MainLogic).Assembly.GetTypes())
+        if (s_statics == null)
         {
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            s_statics = new Dictionary<FieldInfo, object>();
+            foreach (Type type in typeof(MainLogic).Assembly.GetTypes())
             {
-                if (!field.IsLiteral && !field.IsInitOnly && !type.ContainsGenericParameters)
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    field.SetValue(null, null);
+                    if (!field.IsLiteral && !field.IsInitOnly && !type.ContainsGenericParameters)
+                    {
+                        s_statics[field] = field.GetValue(null);
+                    }
                 }
             }
-            if (type.TypeInitializer != null && !type.ContainsGenericParameters)
-            {
-                type.TypeInitializer.Invoke(null, null);
-            }
+        }
+        foreach (KeyValuePair<FieldInfo, object> pair in s_statics)
+        {
+            pair.Key.SetValue(null, pair.Value);
         }
         AudioSource.Played.Clear();
         PlayerPrefs.DeleteAll();
@@ -72,5 +79,20 @@ public static class Game
     public static int Ach(string name)
     {
         return AchievementManager.GetInstance().Get(name);
+    }
+
+    /// <summary>Runs with the skin's vars file replaced, then puts it back.</summary>
+    public static void WithSkin(string vars, Action action)
+    {
+        string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Skin", "vars.txt"), shipped = File.ReadAllText(path);
+        try
+        {
+            File.WriteAllText(path, vars);
+            action();
+        }
+        finally
+        {
+            File.WriteAllText(path, shipped);
+        }
     }
 }
