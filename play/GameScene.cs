@@ -116,7 +116,33 @@ public static class GameScene
         {
             status += string.Format(" | popup \"{0}\" [{1}] buttons [{2}]", PopupManager.Title, string.Join(" / ", PopupManager.Texts), string.Join(" / ", PopupManager.Buttons));
         }
-        return status + (Player.IsDying() ? " | dead" : " | alive");
+        return status + string.Format(" | player x {0:F2} | {1}", Player.transform.position.x, Player.IsDying() ? "dead" : "alive");
+    }
+
+    /// <summary>The level elements in view, one a line: type, height, position, and their shape or text.</summary>
+    public static string Elements()
+    {
+        string lines = "";
+        foreach (LevelElement element in Level.Elements)
+        {
+            if (element == null || !element.IsInitialized() || element.transform.position.y < -15 || element.transform.position.y > 25)
+            {
+                continue;
+            }
+            Vector3 p = element.transform.position;
+            lines += string.Format("  {0} height {1:F1} at ({2:F2}, {3:F2})", element.Type, element.Height, p.x, p.y);
+            if (element.Type == LevelElement.ElementType.Text)
+            {
+                lines += string.Format(" \"{0}\" with {1} shadow", element.Text, element.transform.childCount - 1);
+            }
+            else if (element.transform.childCount > 0)
+            {
+                SpriteRenderer shape = element.transform.GetChild(0).GetComponent<SpriteRenderer>();
+                lines += string.Format(" turn {0:F0} scale {1:F2} colour {2}", shape.transform.rotation.eulerAngles.z, shape.transform.localScale.x, shape.color);
+            }
+            lines += "\n";
+        }
+        return lines;
     }
 
     private static GameObject Child(GameObject parent, string name, float x)

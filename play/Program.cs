@@ -17,20 +17,31 @@ public static class Program
             }
         }
         GameScene.Build(challenge, args.Length > 1 ? args[1] : "GameScreen");
-        Console.WriteLine("commands: hold N, wait N, tap N, press K");
+        const string HELP = "commands: hold N, wait N, tap N, press K, jump N, elements";
+        Console.WriteLine(HELP);
 
         string line;
         while (!GameScene.Left() && (line = Console.ReadLine()) != null)
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            int n;
+            int n = 0;
+            if (words.Length == 1 && words[0] == "elements")
+            {
+                Console.Write(GameScene.Elements());
+                continue;
+            }
             if (words.Length != 2 || !int.TryParse(words[1], out n))
             {
-                Console.WriteLine("commands: hold N, wait N, tap N, press K");
+                Console.WriteLine(HELP);
                 continue;
             }
             switch (words[0])
             {
+            case "jump":
+                // Poopy.SetJumping is a public call: a jump, then N frames untouched.
+                GameScene.Player.SetJumping(Poopy.JUMP_FORCE);
+                GameScene.Run(n, false);
+                break;
             case "hold":
             case "wait":
                 GameScene.Run(n, words[0] == "hold");
@@ -53,7 +64,7 @@ public static class Program
                 GameScene.Run(1, false);
                 break;
             default:
-                Console.WriteLine("commands: hold N, wait N, tap N, press K");
+                Console.WriteLine(HELP);
                 continue;
             }
             Console.WriteLine(GameScene.Status());
