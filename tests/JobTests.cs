@@ -23,10 +23,7 @@ public class JobTests
         Assert.NotSame(walk, GameScene.Player.PoopySprite.sprite);
         Assert.Contains("scroll", AudioSource.Played);
     }
-}
 
-public class JobTests2
-{
     private static SpriteRenderer Bar()
     {
         return GameScene.Main.Energy.transform.GetChild(0).GetComponent<SpriteRenderer>();
