@@ -42,7 +42,7 @@ public class EnergyBar : MonoBehaviour
         EnergyMaxText.renderer.enabled = false;
         
         m_background.transform.localScale = new Vector3(165.0f, 30.0f, 1.0f);
-        m_foreground.transform.localScale = new Vector3(150.0f, 20.0f, 1.0f);
+        m_foreground.transform.localScale = new Vector3(150.0f * m_nValue / m_nMax, 20.0f, 1.0f);
 	}
 	
 	public void Update()

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 
 
@@ -88,7 +89,7 @@ public class Level : MonoBehaviour
         float multiplier = 1f;
         if( SkinManager.HasVar("HEIGHT_MULTIPLIER"))
         {
-            multiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"));
+            multiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         // Challenge parameters
@@ -117,7 +118,7 @@ public class Level : MonoBehaviour
                 {
                     // Only the relative step is scaled: with a multiplier of 2, "+3" after 10
                     // gives 16.
-                    height = prevHeight + float.Parse(heightStr.Substring(1)) * multiplier;
+                    height = prevHeight + float.Parse(heightStr.Substring(1), NumberStyles.Float, CultureInfo.InvariantCulture) * multiplier;
                 }
                 else if( heightStr[0] == '=' )
                 {
@@ -125,7 +126,7 @@ public class Level : MonoBehaviour
                 }
                 else
                 {
-                    height = float.Parse(heightStr);
+                    height = float.Parse(heightStr, NumberStyles.Float, CultureInfo.InvariantCulture);
                     // Zero and negative absolute heights are left unscaled, so anchors at or below
                     // the origin stay where they are.
                     height *= height > 0 ? multiplier : 1;
@@ -152,7 +153,7 @@ public class Level : MonoBehaviour
                 
                 if (node.Attributes["POSITION"] != null)
                 {
-                    elem.Position = float.Parse(node.Attributes["POSITION"].Value);
+                    elem.Position = float.Parse(node.Attributes["POSITION"].Value, NumberStyles.Float, CultureInfo.InvariantCulture);
                 }
 
                 if (node.Attributes["TXTCOLOR"] != null)
@@ -167,17 +168,17 @@ public class Level : MonoBehaviour
 
                 if (node.Attributes["SPEED"] != null)
                 {
-                    elem.Speed = float.Parse(node.Attributes["SPEED"].Value);
+                    elem.Speed = float.Parse(node.Attributes["SPEED"].Value, NumberStyles.Float, CultureInfo.InvariantCulture);
                 }
 
                 if (node.Attributes["PERIOD"] != null)
                 {
-                    elem.Period = float.Parse(node.Attributes["PERIOD"].Value);
+                    elem.Period = float.Parse(node.Attributes["PERIOD"].Value, NumberStyles.Float, CultureInfo.InvariantCulture);
                 }
 
                 if (node.Attributes["RADIUS"] != null)
                 {
-                    elem.Radius = float.Parse(node.Attributes["RADIUS"].Value);
+                    elem.Radius = float.Parse(node.Attributes["RADIUS"].Value, NumberStyles.Float, CultureInfo.InvariantCulture);
                 }
 
                 if (node.Attributes["ROTATING"] != null)
@@ -203,15 +204,15 @@ public class Level : MonoBehaviour
                 if (node.Attributes["SCALE"] != null)
                 {
                     string[] values = node.Attributes["SCALE"].Value.Split(',');
-                    elem.Scale = new Vector2(float.Parse(values[0]),
-                                             values.Length > 1 ? float.Parse(values[1]) : 1);
+                    elem.Scale = new Vector2(float.Parse(values[0], NumberStyles.Float, CultureInfo.InvariantCulture),
+                                             values.Length > 1 ? float.Parse(values[1], NumberStyles.Float, CultureInfo.InvariantCulture) : 1);
                 }
 
                 if (node.Attributes["PARAMS"] != null)
                 {
                     string[] values = node.Attributes["PARAMS"].Value.Split(',');
-                    elem.Params = new Vector2(float.Parse(values[0]),
-                                              float.Parse(values[1]));
+                    elem.Params = new Vector2(float.Parse(values[0], NumberStyles.Float, CultureInfo.InvariantCulture),
+                                              float.Parse(values[1], NumberStyles.Float, CultureInfo.InvariantCulture));
                 }
 
                 if (node.Attributes["TEMPLATE"] != null)
@@ -401,7 +402,7 @@ public class Level : MonoBehaviour
         float multiplier = 1f;
         if( SkinManager.IsLoaded() && SkinManager.HasVar("HEIGHT_MULTIPLIER"))
         {
-            multiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"));
+            multiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         GameObject coinTemplate = m_arrCustomElements["Coin"];
@@ -433,7 +434,7 @@ public class Level : MonoBehaviour
         float multiplier = 1f;
         if( SkinManager.IsLoaded() && SkinManager.HasVar("HEIGHT_MULTIPLIER"))
         {
-            multiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"));
+            multiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         GameObject coinTemplate = m_arrCustomElements["Coin"];
@@ -516,8 +517,8 @@ public class Level : MonoBehaviour
     }
 
     /// <summary>
-    /// Shifts every element down by the distance from the current height to the nearest non-coin
-    /// element's height minus HEIGHT_OVERHANG.
+    /// Shifts every element by the signed distance from the current height to the nearest non-coin
+    /// element's height minus HEIGHT_OVERHANG, so that element ends HEIGHT_OVERHANG ahead.
     /// </summary>
     public static void GetToNearestPlatform()
     {
@@ -538,14 +539,13 @@ public class Level : MonoBehaviour
             }
         }
 
-        // With no non-coin elements the distance stays infinite and every element would be moved
-        // down by infinity.
-        if (minDelta > 0)
+        // With no non-coin elements the distance stays infinite and nothing is moved.
+        if (!float.IsInfinity(minDelta))
         {
             foreach (LevelElement elem in Elements)
             {
                 elem.Height -= minDelta;
-                elem.transform.position = new Vector3(elem.transform.position.x, elem.transform.position.y - minDelta, elem.transform.position.z);
+                elem.transform.position = new Vector3(elem.transform.position.x, elem.transform.position.y + minDelta, elem.transform.position.z);
             }
         }
     }

@@ -191,9 +191,9 @@ public class LevelElement : MonoBehaviour
 			// Period is the start fraction between the two ends. With Params (-1, 1) and Period
 			// 0.5 the block starts at 0.
 			pos = Mathf.Lerp(Params[0], Params[1], Period);
-			// Records which end the first leg ends at, so the first reversal in Update heads back
-			// the other way.
-			m_bChangeDirection = (Params[0] - Params[1]) > 0;
+			// The first leg ends at Params[1], so the first reversal in Update starts there and
+			// heads back to Params[0].
+			m_bChangeDirection = false;
 			m_nTimer = 0;
 			m_nInitialPosition = pos;
 			m_nDeltaPosition = Params[1] - pos;
@@ -375,9 +375,9 @@ public class LevelElement : MonoBehaviour
 				m_renderer.transform.rotation = Quaternion.Euler(0,0, m_renderer.transform.rotation.eulerAngles.z + Speed);
 				break;
 			case ElementType.PivotRotatingBlock:
-				// The pivot follows the scroll by hand, because transform.position is recomputed
-				// from it below rather than moved.
-				m_PivotPosition = m_PivotPosition + RollingBackground.Speed; 
+				// The pivot follows the scroll by hand, as everything else moves, because
+				// transform.position is recomputed from it below rather than moved.
+				m_PivotPosition = m_PivotPosition + (MainLogic.StartMoving ? RollingBackground.Speed * Time.timeScale : Vector3.zero);
 				m_nTimer += (ClockWise?1:-1) * Mathf.Clamp01(Time.smoothDeltaTime * 60);
 				// Period is the start angle in degrees, and Speed is radians per tick.
 				transform.position = new Vector3(Position + Radius * Mathf.Sin(Speed*m_nTimer + Period*Mathf.Deg2Rad), m_PivotPosition.y + Radius * Mathf.Cos(Speed*m_nTimer + Period*Mathf.Deg2Rad), transform.position.z);

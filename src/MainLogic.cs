@@ -148,6 +148,7 @@ public class MainLogic : MonoBehaviour
 		{
 			Camera.main.backgroundColor = ConstantManager.BK_COLORS[0];
 			CurrentHeight = 0f;
+			Score = 0;
 		}
 		
 		IncreasingYSpeed = STARTING_SPEED;
@@ -160,7 +161,6 @@ public class MainLogic : MonoBehaviour
 		ScoreText.text = ScoreTextShadow.text = string.Empty;
 
 		ScoreTextShadow.renderer.sortingOrder = ScoreText.renderer.sortingOrder - 1;
-        Score = 0;
     }
 
 	public void OnDestroy()
@@ -368,7 +368,7 @@ public class MainLogic : MonoBehaviour
 		// Every 10 taps raise the scroll speed by 0.05, until it reaches SPEED_LIMIT.
 		if (m_nTapCounter >= TAP_COUNTER_LIMIT) 
 		{
-			MainLogic.IncreasingYSpeed += MainLogic.IncreasingYSpeed < SPEED_LIMIT ? SPEED_INCREMENT : 0;
+			MainLogic.IncreasingYSpeed = Mathf.Min(MainLogic.IncreasingYSpeed + SPEED_INCREMENT, SPEED_LIMIT);
 
 			m_nTapCounter = 0;
 			

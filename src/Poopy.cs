@@ -73,7 +73,7 @@ public class Poopy : MonoBehaviour
 			AnimationType = (Animation)Animation.Parse(typeof(Animation), SkinManager.GetVar("ANIMATION"));
 
 		if(SkinManager.HasVar("ANIMATION_SPEED"))
-			s_fAnimationMultiplier = s_fJumpAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"));
+			s_fAnimationMultiplier = s_fJumpAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
 
 		if(SkinManager.HasVar("DIE_ANIMATION_SPEED"))
         {
@@ -221,7 +221,7 @@ public class Poopy : MonoBehaviour
                 // The die frame index stops advancing at the last frame, so DeadAnimation is never
                 // overrun.
                 if((int)m_fDieSpriteIndex < DeadAnimation.Length - 1)
-                    m_fDieSpriteIndex += m_fDieAnimationMultiplier;
+                    m_fDieSpriteIndex = Mathf.Min(m_fDieSpriteIndex + m_fDieAnimationMultiplier, DeadAnimation.Length - 1);
 			}
 			else if(MainLogic.ChallengeData != null && MainLogic.ChallengeData.Index == 0)
             { //This takes effect in the tutorial, heavy hardcode

@@ -33,6 +33,8 @@ public class JobTests
     public void HoldSlowsTimeAndStoresEnergyReleaseBurnsIt()
     {
         Game.Start();
+        GameScene.Main.Energy.SetValue(50);
+        Assert.Equal(75f, Bar().transform.localScale.x);
         Game.Frames(5);
         Vector3 normal = GameScene.Player.transform.localScale;
         Game.Frames(20, true);

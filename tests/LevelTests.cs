@@ -89,6 +89,27 @@ public class LevelTests
         Assert.Equal(2, text.transform.childCount);
         Assert.Equal(ConstantManager.SHADOW_COLOR, text.transform.GetChild(1).GetComponent<TextMesh>().color);
         Assert.Equal(ConstantManager.COLORS[3], ((SpriteRenderer)Shape(Of(LevelElement.ElementType.StaticBlock)[0])).color);
+
+        // Held 100 frames: a block from 9 to 5 turns back at 5 without a jump, and the pivot keeps
+        // its place among the other elements while time is slowed, and while the player dies.
+        LevelElement back = Of(LevelElement.ElementType.MovingBlock).First(e => e.Params[0] == 9);
+        LevelElement block = Of(LevelElement.ElementType.StaticBlock)[0];
+        float step = 0;
+        for (int i = 0; i < 100; i++)
+        {
+            x = back.transform.position.x;
+            Game.Frames(1, true);
+            step = System.Math.Max(step, Mathf.Abs(back.transform.position.x - x));
+        }
+        Assert.True(step < 1, "jumped " + step);
+        float FromPivot()
+        {
+            Vector3 off = pivot.transform.position - new Vector3(pivot.Position, block.transform.position.y + block.Height - pivot.Height, 0);
+            return Mathf.Sqrt(off.x * off.x + off.y * off.y);
+        }
+        Assert.Equal(pivot.Radius, FromPivot(), 0.05);
+        Game.Squash();
+        Assert.Equal(pivot.Radius, FromPivot(), 0.05);
     }
 
     [Fact]

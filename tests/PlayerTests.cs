@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -16,25 +17,36 @@ public class PlayerTests
     {
         string star = Path.Combine(AppContext.BaseDirectory, "Resources", "Skin", "star.png");
         File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "Textures", "star.png"), star, true);
-        Game.WithSkin("ANIMATION_SPEED=10\nCOIN_VALUE=5\nHEIGHT_MULTIPLIER=2\nCOINS=false\nWHITE_LEVEL_ELEMENTS=true\nCONSTANT_ANIMATION=true\n", () =>
+        // Read the same on a device whose locale writes decimals with a comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
         {
-            Game.Start(1);
-            File.Delete(star);
-            Game.Frames(2);
-            Sprite walk = GameScene.Player.PoopySprite.sprite;
-            Game.Frames(1);
-            Assert.NotSame(walk, GameScene.Player.PoopySprite.sprite);
-            Game.Frames(7);
-            Assert.Equal(1, Played("scroll"));
-            Assert.Contains(Level.Elements, e => e.Text == "GO!" && e.Height == 24);
-            Assert.DoesNotContain(Level.Elements, e => e.Type == LevelElement.ElementType.Coin && e.Speed == 2);
-            LevelElement element = Level.Elements.First(e => e.Texture != null);
-            Assert.Same(SkinManager.GetTexture("star"), element.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.texture);
-            element = Level.Elements.First(e => e.Type == LevelElement.ElementType.StaticBlock);
-            Assert.Equal(Color.white, element.transform.GetChild(0).GetComponent<SpriteRenderer>().color);
-            Game.Until(() => MainLogic.Score > 0);
-            Assert.Equal(5, UserManager.GetCoins());
-        });
+            Game.WithSkin("ANIMATION_SPEED=10.5\nDIE_ANIMATION_SPEED=2\nCOIN_VALUE=5\nHEIGHT_MULTIPLIER=1.5\nCOINS=false\nWHITE_LEVEL_ELEMENTS=true\nCONSTANT_ANIMATION=true\n", () =>
+            {
+                Game.Start(1);
+                File.Delete(star);
+                Game.Frames(2);
+                Sprite walk = GameScene.Player.PoopySprite.sprite;
+                Game.Frames(1);
+                Assert.NotSame(walk, GameScene.Player.PoopySprite.sprite);
+                Game.Frames(7);
+                Assert.Equal(1, Played("scroll"));
+                Assert.Contains(Level.Elements, e => e.Text == "GO!" && e.Height == 18);
+                Assert.DoesNotContain(Level.Elements, e => e.Type == LevelElement.ElementType.Coin && e.Speed == 2);
+                LevelElement element = Level.Elements.First(e => e.Texture != null);
+                Assert.Same(SkinManager.GetTexture("star"), element.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.texture);
+                element = Level.Elements.First(e => e.Type == LevelElement.ElementType.StaticBlock);
+                Assert.Equal(Color.white, element.transform.GetChild(0).GetComponent<SpriteRenderer>().color);
+                Game.Until(() => MainLogic.Score > 0);
+                Assert.Equal(5, UserManager.GetCoins());
+                Game.Squash();
+            });
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

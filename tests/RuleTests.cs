@@ -99,6 +99,18 @@ public class RuleTests
         Game.Frames(1);
         Assert.Equal("GAME OVER", PopupManager.Title);
         Assert.True(PopupManager.IsShowing());
+
+        // In a challenge the run comes back with its height and score.
+        Game.Start(1);
+        Game.Squash();
+        float score = MainLogic.Score, height = MainLogic.CurrentHeight;
+        PopupManager.Press(1);
+        PopupManager.Press(1);
+        Game.Frames(1);
+        Game.Build(MainLogic.ChallengeData);
+        Game.Frames(1);
+        Assert.Equal(new[] { height, score }, new[] { MainLogic.CurrentHeight, MainLogic.Score });
+        Assert.True(score > 0);
     }
 
     private static float Bar()
@@ -153,17 +165,18 @@ public class RuleTests
     }
 
     [Fact]
-    public void NearestPlatformShiftsOnlyWhenItLiesAhead()
+    public void NearestPlatformComesToTheOverhangFromEitherSide()
     {
         Game.Start(1);
-        Game.Frames(1);
+        Game.Frames(20);
         LevelElement go = Level.Elements.First(e => e.Text == "GO!");
-        float y = go.transform.position.y;
-        Level.GetToNearestPlatform();
-        Assert.Equal(10, go.Height);
-        Assert.Equal(y - 2, go.transform.position.y, 3);
-        MainLogic.CurrentHeight += 1;
-        Level.GetToNearestPlatform();
-        Assert.Equal(10, go.Height);
+        // First it lies further ahead than the overhang, then (12 frames on) nearer.
+        foreach (int frames in new[] { 0, 12 })
+        {
+            Game.Frames(frames);
+            Level.GetToNearestPlatform();
+            Assert.Equal(MainLogic.CurrentHeight + 10, go.Height, 3);
+            Assert.Equal(MainLogic.CurrentHeight - go.Height - 6, go.transform.position.y, 3);
+        }
     }
 }
