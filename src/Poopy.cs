@@ -35,8 +35,8 @@ public class Poopy : MonoBehaviour
 	private float m_fMessageTimer = 0f; 
 	private float m_fMessageDuration;
 
-	private float s_fAnimationMultiplier = 1f;
-	private float s_fJumpAnimationMultiplier = 1f;
+	private float m_fAnimationMultiplier = 1f;
+	private float m_fJumpAnimationMultiplier = 1f;
 	private float m_fJumpAnimationSpeed = 1f;
 
 	private bool m_bMessageShow = false;
@@ -73,7 +73,7 @@ public class Poopy : MonoBehaviour
 			AnimationType = (Animation)Animation.Parse(typeof(Animation), SkinManager.GetVar("ANIMATION"));
 
 		if(SkinManager.HasVar("ANIMATION_SPEED"))
-			s_fAnimationMultiplier = s_fJumpAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
+			m_fAnimationMultiplier = m_fJumpAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
 
 		if(SkinManager.HasVar("DIE_ANIMATION_SPEED"))
         {
@@ -137,7 +137,7 @@ public class Poopy : MonoBehaviour
     {
         if(m_bJumping)
         {
-			m_fSpriteIndex += m_fJumpAnimationSpeed*s_fJumpAnimationMultiplier;
+			m_fSpriteIndex += m_fJumpAnimationSpeed*m_fJumpAnimationMultiplier;
 
 			if(m_fSpriteIndex < JumpAnimation.Length)
             {
@@ -164,7 +164,7 @@ public class Poopy : MonoBehaviour
 				m_fStepIndex = 0;
 			}
 
-			m_fSpriteIndex += speed*s_fAnimationMultiplier;
+			m_fSpriteIndex += speed*m_fAnimationMultiplier;
 
 			// Wraps before indexing, so the cast below always stays inside MoveAnimation.
 			if(m_fSpriteIndex >= MoveAnimation.Length)
@@ -227,8 +227,8 @@ public class Poopy : MonoBehaviour
             { //This takes effect in the tutorial, heavy hardcode
 				MainLogic.Roller.RollBack();
 				MainLogic.CurrentHeight--;
-				Object[] aux = FindObjectsOfType(typeof(LevelElement));
-				foreach(LevelElement element  in aux)
+				Object[] elements = FindObjectsOfType(typeof(LevelElement));
+				foreach(LevelElement element  in elements)
                 {
 					element.transform.position = new Vector3(element.transform.position.x, element.transform.position.y - 1, element.transform.position.z);
 				}
@@ -325,7 +325,6 @@ public class Poopy : MonoBehaviour
 			PhysicalPoopy.isKinematic = true;
 			MainLogic.StartMoving = false;
 			m_fDieTimer = 35;
-			MainLogic.StartMoving = false;
 			LoseGame();
 		}
     }
@@ -338,10 +337,10 @@ public class Poopy : MonoBehaviour
         BodyInCollision = false;
         if (other.transform.parent == null)
             return;
-        GameObject gameObject = other.transform.parent.gameObject;
-        if(gameObject != null)
+        GameObject parent = other.transform.parent.gameObject;
+        if(parent != null)
         {
-            LevelElement element = gameObject.gameObject.GetComponent<LevelElement>();
+            LevelElement element = parent.GetComponent<LevelElement>();
             if (element != null && element.Type == LevelElement.ElementType.Coin)
             {
                 
@@ -367,11 +366,11 @@ public class Poopy : MonoBehaviour
         if (other.transform.parent == null)
             return;
 
-        GameObject gameObject = other.transform.parent.gameObject;
+        GameObject parent = other.transform.parent.gameObject;
 
-        if(gameObject != null)
+        if(parent != null)
         {
-            LevelElement element = gameObject.gameObject.GetComponent<LevelElement>();
+            LevelElement element = parent.GetComponent<LevelElement>();
             if (element != null && element.Type == LevelElement.ElementType.Coin)
             {
                 Destroy(element.gameObject);
@@ -383,7 +382,7 @@ public class Poopy : MonoBehaviour
             {
                 BodyInCollision = true;
                 // Kept so a paid continue can remove the block that squashed the player.
-                m_objElementToDestroy = gameObject;
+                m_objElementToDestroy = parent;
             }
         }
             
