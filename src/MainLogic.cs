@@ -59,8 +59,8 @@ public class MainLogic : MonoBehaviour
 	
 	private PurchaseOverlay m_purchaseOverlay;
 
-	private float m_nOldScore;
-	private bool m_nAnimateScore;
+	private float m_fOldScore;
+	private bool m_bAnimateScore;
 	private float m_fScoreScale = SCORE_SCALE_MIN;
 	private float m_fScoreInc = 0.02f;
 
@@ -136,7 +136,7 @@ public class MainLogic : MonoBehaviour
 			Reset = true;
 			PlayerPrefs.SetInt("LASTCOLOR", ChallengeData.BackgroundColor);
 			Camera.main.backgroundColor = ConstantManager.BK_COLORS[ChallengeData.BackgroundColor];
-			OverlayManager.GetInstance().SetVisible(ChallengeData.Index == 0? false : true, "PurchaseOverlay");
+			OverlayManager.GetInstance().SetVisible(ChallengeData.Index != 0, "PurchaseOverlay");
 			
 			if (ChallengeData.File.Equals("alltexts")) 
 			{
@@ -322,7 +322,7 @@ public class MainLogic : MonoBehaviour
 			
 			// The remaining energy is added each frame while the scale is below 2. The scale can
 			// go past TIMESCALE_MAX by the last step.
-			Time.timeScale += Time.timeScale < 2f? m_fEnergy : 0.0f;
+			Time.timeScale += Time.timeScale < TIMESCALE_MAX? m_fEnergy : 0.0f;
 		} 
 		else 
 		{
@@ -396,16 +396,14 @@ public class MainLogic : MonoBehaviour
 
 	private void UpdateScore()
 	{
-		float s = Score;
-
-		if (s != m_nOldScore) 
+		if (Score != m_fOldScore) 
 		{
 			ScoreText.text = ScoreTextShadow.text = string.Empty + Score;
-			m_nOldScore = s;
-			m_nAnimateScore = true;
+			m_fOldScore = Score;
+			m_bAnimateScore = true;
 		}
 
-		if (m_nAnimateScore) 
+		if (m_bAnimateScore) 
 		{
 			// The scale grows from 0.3 to past 0.4 and back in 0.02 steps, then stops until the
 			// score changes again.
@@ -418,7 +416,7 @@ public class MainLogic : MonoBehaviour
 			if (m_fScoreScale < SCORE_SCALE_MIN) 
 			{
 				m_fScoreInc = -m_fScoreInc;
-				m_nAnimateScore = false;
+				m_bAnimateScore = false;
 			}
 		}
 		ScoreText.transform.localScale = Vector2.one * m_fScoreScale;
