@@ -70,16 +70,16 @@ public class LevelElement : MonoBehaviour
 	private bool m_bInitialized;
 	
 	private SpriteRenderer m_renderer;
-	private float m_nTimer;
-	private float m_nInitialPosition;
-	private float m_nDeltaPosition;
-	private float m_nDuration;
+	private float m_fTimer;
+	private float m_fInitialPosition;
+	private float m_fDeltaPosition;
+	private float m_fDuration;
 	private float m_fInc = 1;
 
 	TextMesh m_objTextMesh;
 	TextMesh m_objTextMeshShadow;
 
-	private float m_nCoinScaleFactor = SCALE_MULTIPLIER;
+	private float m_fCoinScaleStep = SCALE_MULTIPLIER;
 	private Vector3 m_PivotPosition;
 
 	private bool m_bChangeDirection = true;
@@ -117,9 +117,7 @@ public class LevelElement : MonoBehaviour
 			m_bWhiteElements = true;
 		}
 
-		// mult is not used below.
-		float mult = Screen.height / 800.0f;
-		float pos = Position, rot = 90, ext = 0;
+		float pos = Position, rot = 90;
 		// Duration is in Update ticks, with Speed 1 giving 50. For example, Speed 2 gives a full
 		// sweep of 100 ticks.
 		Duration = Speed * 50;
@@ -194,12 +192,12 @@ public class LevelElement : MonoBehaviour
 			// The first leg ends at Params[1], so the first reversal in Update starts there and
 			// heads back to Params[0].
 			m_bChangeDirection = false;
-			m_nTimer = 0;
-			m_nInitialPosition = pos;
-			m_nDeltaPosition = Params[1] - pos;
+			m_fTimer = 0;
+			m_fInitialPosition = pos;
+			m_fDeltaPosition = Params[1] - pos;
             // The first leg lasts only its share of the full Duration. Starting halfway with
             // Duration 50 gives 25. This divides by zero if both Params are equal.
-            m_nDuration = Mathf.Abs(Duration * (m_nDeltaPosition/(Params[1]-Params[0]) ));
+            m_fDuration = Mathf.Abs(Duration * (m_fDeltaPosition/(Params[1]-Params[0]) ));
 			goto case ElementType.StaticBlock;
 
 		case ElementType.RotatingBlock:
@@ -207,7 +205,6 @@ public class LevelElement : MonoBehaviour
 			goto case ElementType.StaticBlock;
 
 		case ElementType.PivotRotatingBlock:
-			ext = Radius;
 			goto case ElementType.StaticBlock;
 
 		case ElementType.StaticBlock:
@@ -247,9 +244,7 @@ public class LevelElement : MonoBehaviour
 			{
 				if (SkinManager.HasTexture(Texture.texture.name)) 
 				{
-					Vector2 newfakerect = new Vector2 (Texture.rect.x, Texture.rect.y);
-					Sprite fakesprite = SkinManager.GetTexture(Texture.texture.name).ToSprite ();
-					m_renderer.sprite = fakesprite;
+					m_renderer.sprite = SkinManager.GetTexture(Texture.texture.name).ToSprite ();
 				} else 
 				{
 					m_renderer.sprite = Texture;
@@ -260,9 +255,7 @@ public class LevelElement : MonoBehaviour
 			} else 
 			if (SkinManager.HasTexture (m_renderer.sprite.texture.name)) 
 			{
-                Vector2 newfakerect = new Vector2(m_renderer.sprite.rect.x, m_renderer.sprite.rect.y);
-				Sprite fakesprite = SkinManager.GetTexture (m_renderer.sprite.texture.name).ToSprite ();
-				m_renderer.sprite = fakesprite;
+				m_renderer.sprite = SkinManager.GetTexture (m_renderer.sprite.texture.name).ToSprite ();
 			}
 
 			// The y position uses the same "- 6" offset as text, so items with equal Height line
@@ -287,14 +280,12 @@ public class LevelElement : MonoBehaviour
 
     public void UpdateScale(float update)
     {
-        // i is always 0, so only the X scale is changed.
-        int i = 0;
-
         int s = (int)(update*2.4f);
 
         m_objTextMeshShadow.fontSize = s;
         m_objTextMesh.fontSize = s;
-        Scale[i] = update;
+        // Only the X scale is changed.
+        Scale[0] = update;
     }
 
 	void CreateTextShadow (TextMesh original)
@@ -339,32 +330,32 @@ public class LevelElement : MonoBehaviour
 				// per frame. The x shift keeps its squash visually anchored.
 				if (m_renderer.transform.localScale.x < (SCALE_MULTIPLIER * 0.7f)) 
 				{
-					m_nCoinScaleFactor = 0.01f;
+					m_fCoinScaleStep = 0.01f;
 				}
 				if (m_renderer.transform.localScale.x > (SCALE_MULTIPLIER * 0.9f)) 
 				{
-					m_nCoinScaleFactor = -0.01f;
+					m_fCoinScaleStep = -0.01f;
 				}
-				m_renderer.transform.localScale = new Vector3(m_renderer.transform.localScale.x + m_nCoinScaleFactor, m_renderer.transform.localScale.y - m_nCoinScaleFactor, m_renderer.transform.localScale.z);
-				m_renderer.transform.position = new Vector3(m_renderer.transform.position.x - 2*m_nCoinScaleFactor, m_renderer.transform.position.y, m_renderer.transform.position.z);
+				m_renderer.transform.localScale = new Vector3(m_renderer.transform.localScale.x + m_fCoinScaleStep, m_renderer.transform.localScale.y - m_fCoinScaleStep, m_renderer.transform.localScale.z);
+				m_renderer.transform.position = new Vector3(m_renderer.transform.position.x - 2*m_fCoinScaleStep, m_renderer.transform.position.y, m_renderer.transform.position.z);
 				break;
 			case ElementType.MovingBlock:
 				// Steps about 1 per frame at 60 fps. Dividing by timeScale when it is below 1
 				// stops the block from slowing down while time is slowed.
-				m_nTimer += Mathf.Clamp01(Time.smoothDeltaTime * 60) / (Time.timeScale < 1.0f? Time.timeScale : 1.0f);
+				m_fTimer += Mathf.Clamp01(Time.smoothDeltaTime * 60) / (Time.timeScale < 1.0f? Time.timeScale : 1.0f);
 
 				// At the end of each leg the block swaps ends and runs a full Duration, so it
 				// keeps going back and forth.
-				if (m_nTimer >= m_nDuration) 
+				if (m_fTimer >= m_fDuration) 
 				{
-					m_nTimer = 0;
-					m_nInitialPosition = m_bChangeDirection? Params[0] : Params[1];
-					m_nDeltaPosition = m_bChangeDirection? Params[1] - Params[0] : Params[0] - Params[1];
-					m_nDuration = Duration;
+					m_fTimer = 0;
+					m_fInitialPosition = m_bChangeDirection? Params[0] : Params[1];
+					m_fDeltaPosition = m_bChangeDirection? Params[1] - Params[0] : Params[0] - Params[1];
+					m_fDuration = Duration;
 
 					m_bChangeDirection = !m_bChangeDirection;
 				}
-				transform.position = new Vector3 (AnimationManager.Tween(m_nTimer, m_nInitialPosition, m_nDeltaPosition, m_nDuration, m_AnimationType), transform.position.y, transform.position.z);
+				transform.position = new Vector3 (AnimationManager.Tween(m_fTimer, m_fInitialPosition, m_fDeltaPosition, m_fDuration, m_AnimationType), transform.position.y, transform.position.z);
 
 				if (Rotating) 
 				{
@@ -378,24 +369,24 @@ public class LevelElement : MonoBehaviour
 				// The pivot follows the scroll by hand, as everything else moves, because
 				// transform.position is recomputed from it below rather than moved.
 				m_PivotPosition = m_PivotPosition + (MainLogic.StartMoving ? RollingBackground.Speed * Time.timeScale : Vector3.zero);
-				m_nTimer += (ClockWise?1:-1) * Mathf.Clamp01(Time.smoothDeltaTime * 60);
+				m_fTimer += (ClockWise?1:-1) * Mathf.Clamp01(Time.smoothDeltaTime * 60);
 				// Period is the start angle in degrees, and Speed is radians per tick.
-				transform.position = new Vector3(Position + Radius * Mathf.Sin(Speed*m_nTimer + Period*Mathf.Deg2Rad), m_PivotPosition.y + Radius * Mathf.Cos(Speed*m_nTimer + Period*Mathf.Deg2Rad), transform.position.z);
+				transform.position = new Vector3(Position + Radius * Mathf.Sin(Speed*m_fTimer + Period*Mathf.Deg2Rad), m_PivotPosition.y + Radius * Mathf.Cos(Speed*m_fTimer + Period*Mathf.Deg2Rad), transform.position.z);
 				break;
 			case ElementType.Warning:
 				// No timeScale correction here, so a warning's blink slows down along with time.
-				m_nTimer += Mathf.Clamp01(Time.smoothDeltaTime * 60);
-				if (m_nTimer >= m_nDuration) 
+				m_fTimer += Mathf.Clamp01(Time.smoothDeltaTime * 60);
+				if (m_fTimer >= m_fDuration) 
 				{
-					m_nTimer = 0;
-					m_nInitialPosition = m_bChangeDirection? Params[0] : Params[1];
-					m_nDeltaPosition = m_bChangeDirection? Params[1] - Params[0] : Params[0] - Params[1];
-					m_nDuration = Duration;
+					m_fTimer = 0;
+					m_fInitialPosition = m_bChangeDirection? Params[0] : Params[1];
+					m_fDeltaPosition = m_bChangeDirection? Params[1] - Params[0] : Params[0] - Params[1];
+					m_fDuration = Duration;
 					
 					m_bChangeDirection = !m_bChangeDirection;
 				}
 				Color c = m_renderer.color;
-				m_renderer.color = new Color(c.r, c.g, c.b, AnimationManager.Tween(m_nTimer, m_nInitialPosition, m_nDeltaPosition, m_nDuration, m_AnimationType));
+				m_renderer.color = new Color(c.r, c.g, c.b, AnimationManager.Tween(m_fTimer, m_fInitialPosition, m_fDeltaPosition, m_fDuration, m_AnimationType));
 				break;
 			default:
 				break;

@@ -95,11 +95,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { name = texture.name, texture = texture, rect = rect };
+            return new Sprite { name = texture.name, texture = texture };
         }
     }
 
@@ -140,10 +139,5 @@ namespace UnityEngine
                 return cameras.Length > 0 ? (Camera)cameras[0] : null;
             }
         }
-    }
-
-    public static class Screen
-    {
-        public static int height = 800;
     }
 }
