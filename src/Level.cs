@@ -21,7 +21,7 @@ public class Level : MonoBehaviour
     public GameObject[] ShapeTemplates;
 
     private List<LevelElement> m_arrElements;
-    private Dictionary<string, GameObject> m_arrCustomElements;
+    private Dictionary<string, GameObject> m_arrShapeTemplates;
     private LevelElement m_objLastElement;
     private int m_nNextHeight = -15;
     
@@ -32,10 +32,10 @@ public class Level : MonoBehaviour
     public void Awake()
     {
         m_arrElements = Elements = new List<LevelElement>();
-        m_arrCustomElements = new Dictionary<string, GameObject>();
+        m_arrShapeTemplates = new Dictionary<string, GameObject>();
         foreach (GameObject shape in ShapeTemplates)
         {
-            m_arrCustomElements.Add(shape.name, shape);
+            m_arrShapeTemplates.Add(shape.name, shape);
         }
     }
 
@@ -218,15 +218,15 @@ public class Level : MonoBehaviour
                 if (node.Attributes["TEMPLATE"] != null)
                 {
                     string templateName = node.Attributes["TEMPLATE"].Value;
-                    if (m_arrCustomElements.ContainsKey(templateName))
+                    if (m_arrShapeTemplates.ContainsKey(templateName))
                     {
-                        GameObject template = m_arrCustomElements[templateName];
+                        GameObject template = m_arrShapeTemplates[templateName];
                         // A template mirrored through a negative scale passes its sign on to the
                         // element, which keeps the mirroring.
                         int signX = template.transform.localScale.x < 0? -1 : 1;
                         int signY = template.transform.localScale.y < 0? -1 : 1;
 
-                        elem.ShapeTemplate = m_arrCustomElements[templateName];
+                        elem.ShapeTemplate = m_arrShapeTemplates[templateName];
                         Vector2 scale = elem.transform.localScale;
                         elem.transform.localScale = new Vector2( scale.x * signX, scale.y * signY );
                     }
@@ -249,9 +249,7 @@ public class Level : MonoBehaviour
 
                 if (node.Attributes["TEXTURE"] != null)
                 {
-                    string path2 = node.Attributes["TEXTURE"].Value;
-                    Sprite texture = Resources.Load<Sprite>(path2);
-                    elem.Texture = texture;
+                    elem.Texture = Resources.Load<Sprite>(node.Attributes["TEXTURE"].Value);
                 }
 
                 if (node.Attributes["MOVEMENT"] != null)
@@ -296,7 +294,7 @@ public class Level : MonoBehaviour
         float randomGap = 1f/MainLogic.IncreasingYSpeed - 5;
         randomGap = (randomGap)/2 + 2;
 
-        int randomSpeed = UnityEngine.Random.Range(0, 5);
+        int randomMovement = UnityEngine.Random.Range(0, 5);
 
         // The first block goes in at HEIGHT_OVERHANG, or that far above the current height right
         // after the tutorial.
@@ -310,9 +308,9 @@ public class Level : MonoBehaviour
         // -3.8.
         elem.Position = -.8f - 6 + UnityEngine.Random.Range(0, DEFAULT_GAP_SIZE);
         elem.Scale = new Vector2(DEFAULT_GAP_SIZE, DEFAULT_GAP_SIZE);
-        elem.ShapeTemplate = m_arrCustomElements["Rectangle"];
+        elem.ShapeTemplate = m_arrShapeTemplates["Rectangle"];
 
-        switch (randomSpeed)
+        switch (randomMovement)
         {
             // Range(0, 5) gives 0..4, and 0 falls through to the default case, so Ease is the
             // result for both 0 and any other value.
@@ -349,7 +347,7 @@ public class Level : MonoBehaviour
         coin.Height = elem.Height;
         coin.Position = 0 - DEFAULT_GAP_SIZE/2;
         coin.Scale = new Vector2(1, 1);
-        coin.ShapeTemplate = m_arrCustomElements["Coin"];
+        coin.ShapeTemplate = m_arrShapeTemplates["Coin"];
         coin.Type = LevelElement.ElementType.Coin;
         coin.Params = new Vector2(0 - DEFAULT_GAP_SIZE / 2, 1.5f);
         coin.Movement = LevelElement.MovementType.Ease;
@@ -405,7 +403,7 @@ public class Level : MonoBehaviour
             multiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
-        GameObject coinTemplate = m_arrCustomElements["Coin"];
+        GameObject coinTemplate = m_arrShapeTemplates["Coin"];
 
         // A multiplier of zero or below would stop the loop from advancing.
         for (float i = start + 5; i < end; i += 5*multiplier)
@@ -437,7 +435,7 @@ public class Level : MonoBehaviour
             multiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
-        GameObject coinTemplate = m_arrCustomElements["Coin"];
+        GameObject coinTemplate = m_arrShapeTemplates["Coin"];
         
         // Same rule for the coin step: a multiplier of zero or below keeps this loop going
         // forever.
