@@ -1,16 +1,13 @@
-/// <summary>
-/// Handles the scrolling floors and backgrounds
-/// </summary>
 using UnityEngine;
 using System.Collections.Generic;
 /// <summary>
 /// Handles the scrolling floors and backgrounds. Both lists are ordered oldest first; new pieces
-/// are appended and pieces past MAX_X are destroyed.
+/// are appended and pieces past MAX_Y are destroyed.
 /// </summary>
 public class RollingBackground : MonoBehaviour
 {
-    private const float MAX_X = 24f;
-    private const float MIN_X = -8f;
+    private const float MAX_Y = 24f;
+    private const float MIN_Y = -8f;
     private const float OBJECT_DISTANCE = 5.1f;
     private const int LAST_LEVEL_OFFSET = 7;
     private const int NEXT_LEVEL_OFFSET = 10;
@@ -40,7 +37,7 @@ public class RollingBackground : MonoBehaviour
 	private Poopy m_PoopyScript;
 	private bool m_bScriptInitialized = false;
 
-	private float s_fSpeedOffset = 0f;
+	private float m_fSpeedOffset = 0f;
 
     #region Monobehavior
 	public void Awake ()
@@ -80,8 +77,8 @@ public class RollingBackground : MonoBehaviour
 
         // Reads the last piece before the Count check below, so the lists must never be empty
         // here.
-        float lastWallDistance = m_arrFloors[m_arrFloors.Count-1].transform.position.y - MIN_X - OBJECT_DISTANCE;
-		float lastBackDistance = m_arrBackgrounds[m_arrBackgrounds.Count - 1].transform.position.y - MIN_X - OBJECT_DISTANCE;
+        float lastWallDistance = m_arrFloors[m_arrFloors.Count-1].transform.position.y - MIN_Y - OBJECT_DISTANCE;
+		float lastBackDistance = m_arrBackgrounds[m_arrBackgrounds.Count - 1].transform.position.y - MIN_Y - OBJECT_DISTANCE;
 
         // A new piece is spawned once the newest one scrolls within range; it is placed at -8 plus
         // that distance, one spacing behind the newest.
@@ -203,17 +200,17 @@ public class RollingBackground : MonoBehaviour
         if(!move)
             return;
 
-        List<GameObject> temporal = new List<GameObject>();
+        List<GameObject> arrToRemove = new List<GameObject>();
         foreach(GameObject gameObject in m_arrFloors)
         {
-            if(gameObject.transform.position.y > MAX_X)
+            if(gameObject.transform.position.y > MAX_Y)
             {
-                temporal.Add(gameObject);
+                arrToRemove.Add(gameObject);
             }
             gameObject.transform.position = gameObject.transform.position + Speed*Time.timeScale;
         }
 
-        foreach(GameObject gameObject in temporal)
+        foreach(GameObject gameObject in arrToRemove)
         {
             m_arrFloors.Remove(gameObject);
             Destroy(gameObject);
@@ -223,7 +220,7 @@ public class RollingBackground : MonoBehaviour
             return;
 
 		// The skin's constant offset keeps the walk animating even when scroll speed is near zero.
-		m_PoopyScript.Animate(s_fSpeedOffset + Speed.y);
+		m_PoopyScript.Animate(m_fSpeedOffset + Speed.y);
     }
 
 	private void MoveBackground (bool move)
@@ -231,18 +228,18 @@ public class RollingBackground : MonoBehaviour
         if(!move)
             return;
 
-		List<GameObject> temporal = new List<GameObject>();
+		List<GameObject> arrToRemove = new List<GameObject>();
 		foreach(GameObject gameObject in m_arrBackgrounds)
         {
-			if(gameObject.transform.position.y > MAX_X)
+			if(gameObject.transform.position.y > MAX_Y)
             {
-				temporal.Add(gameObject);
+				arrToRemove.Add(gameObject);
 			}
 			// Backgrounds move at a tenth of floor speed for parallax.
 			gameObject.transform.position = gameObject.transform.position + 0.1f*Speed*Time.timeScale;
 		}
 		
-		foreach(GameObject gameObject in temporal)
+		foreach(GameObject gameObject in arrToRemove)
         {
             m_arrBackgrounds.Remove(gameObject);
             Destroy(gameObject);
@@ -254,7 +251,7 @@ public class RollingBackground : MonoBehaviour
 		// CONSTANT_ANIMATION must be set in the skin; bool.Parse fails on a missing or non-boolean
 		// value.
 		if(bool.Parse(SkinManager.GetVar("CONSTANT_ANIMATION")))
-			s_fSpeedOffset = 0.1f;
+			m_fSpeedOffset = 0.1f;
 
 		Floors = SkinManager.GetAllSprites("background").ToArray();
 		Backgrounds = SkinManager.GetAllSprites("far_background").ToArray();
