@@ -51,16 +51,16 @@ public class EnergyBar : MonoBehaviour
         {
             // Maps the sine from -1..1 onto 0..1, so the green channel pulses and the text swings
             // between red and yellow.
-            float foreground = (Mathf.Sin(80*Time.time)+1.0f)*0.5f;
-            EnergyMaxText.color = new Color( 1f, foreground, 0f );
+            float pulse = (Mathf.Sin(80*Time.time)+1.0f)*0.5f;
+            EnergyMaxText.color = new Color( 1f, pulse, 0f );
         }
         
         // Only values of 99 and above flash the bar; anything lower gets the stored base colour
         // back on every frame.
         if( m_nValue > 98 )
         {
-            float foreground = (Mathf.Sin(80*Time.time)+1.0f)*0.5f;
-            m_foreground.color = new Color( 1f, foreground, 0f );
+            float pulse = (Mathf.Sin(80*Time.time)+1.0f)*0.5f;
+            m_foreground.color = new Color( 1f, pulse, 0f );
         }
         else
         {
