@@ -76,7 +76,7 @@ public static class Game
         Until(() => PopupManager.IsShowing(), 60);
     }
 
-    public static int Ach(string name)
+    public static int Achievement(string name)
     {
         return AchievementManager.GetInstance().Get(name);
     }

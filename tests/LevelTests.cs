@@ -31,7 +31,7 @@ public class LevelTests
         Assert.Equal(40, UserManager.LastReward);
         Assert.True(UserManager.CoinsToAdd);
         Assert.Equal(UserManager.LastScore, PlayerPrefs.GetInt("MAX_SCORE"));
-        Assert.Equal(UserManager.LastScore, Game.Ach("SCORE_HIGH"));
+        Assert.Equal(UserManager.LastScore, Game.Achievement("SCORE_HIGH"));
         Assert.Equal(UserManager.LastScore, MultiplayerManager.GetInstance().PublishedScores.Last());
         Assert.True(GameScene.LoadChallenges()[2].Completed);
     }
@@ -61,7 +61,7 @@ public class LevelTests
         Assert.False(PopupManager.IsShowing());
     }
 
-    private static Renderer Shape(LevelElement element)
+    private static SpriteRenderer Shape(LevelElement element)
     {
         return element.transform.GetChild(0).GetComponent<SpriteRenderer>();
     }
@@ -74,7 +74,7 @@ public class LevelTests
         LevelElement moving = Of(LevelElement.ElementType.MovingBlock).First(e => e.Params[0] == 5);
         LevelElement rotating = Of(LevelElement.ElementType.RotatingBlock)[0];
         LevelElement pivot = Of(LevelElement.ElementType.PivotRotatingBlock)[0];
-        SpriteRenderer warning = (SpriteRenderer)Shape(Of(LevelElement.ElementType.Warning)[0]);
+        SpriteRenderer warning = Shape(Of(LevelElement.ElementType.Warning)[0]);
         Renderer coin = Shape(Of(LevelElement.ElementType.Coin)[0]);
         LevelElement text = Of(LevelElement.ElementType.Text).First(e => e.Text == "GO!");
         float x = moving.transform.position.x, angle = Shape(rotating).transform.rotation.eulerAngles.z;
@@ -88,7 +88,7 @@ public class LevelTests
         Assert.NotEqual(pulse, coin.transform.localScale.x);
         Assert.Equal(2, text.transform.childCount);
         Assert.Equal(ConstantManager.SHADOW_COLOR, text.transform.GetChild(1).GetComponent<TextMesh>().color);
-        Assert.Equal(ConstantManager.COLORS[3], ((SpriteRenderer)Shape(Of(LevelElement.ElementType.StaticBlock)[0])).color);
+        Assert.Equal(ConstantManager.COLORS[3], Shape(Of(LevelElement.ElementType.StaticBlock)[0]).color);
 
         // Held 100 frames: a block from 9 to 5 turns back at 5 without a jump, and the pivot keeps
         // its place among the other elements while time is slowed, and while the player dies.

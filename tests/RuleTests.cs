@@ -36,13 +36,13 @@ public class RuleTests
         MainLogic.CurrentHeight = 33;
         GameScene.Main.SaveScore();
         Assert.Equal(7, UserManager.LastReward);
-        Assert.Equal(1, Game.Ach("GAMES_PLAYED"));
+        Assert.Equal(1, Game.Achievement("GAMES_PLAYED"));
         MainLogic.CurrentHeight = 20;
         GameScene.Main.SaveScore();
         Assert.Equal(33, PlayerPrefs.GetInt("MAX_SCORE"));
-        Assert.Equal(33, Game.Ach("SCORE_HIGH"));
-        Assert.Equal(20, Game.Ach("SCORE_CURRENT"));
-        Assert.Equal(1, Game.Ach("SCORE_CONSECUTIVE_HIGH"));
+        Assert.Equal(33, Game.Achievement("SCORE_HIGH"));
+        Assert.Equal(20, Game.Achievement("SCORE_CURRENT"));
+        Assert.Equal(1, Game.Achievement("SCORE_CONSECUTIVE_HIGH"));
 
         Game.Start(2);
         Game.Frames(1);
@@ -51,7 +51,7 @@ public class RuleTests
         MainLogic.ChallengeData.Complete(GameScene.Main);
         GameScene.Main.SaveScore();
         Assert.Equal(10, UserManager.LastReward);
-        Assert.Equal(0, Game.Ach("GAMES_PLAYED"));
+        Assert.Equal(0, Game.Achievement("GAMES_PLAYED"));
 
         Game.Start(0, tutorialPlayed: false);
         Game.Frames(1);

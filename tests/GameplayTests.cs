@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class JobTests
+public class GameplayTests
 {
     [Fact]
     public void EndlessRunScrollsWithBlocksAndCoins()
@@ -92,7 +92,7 @@ public class JobTests
         Game.Until(() => Message().StartsWith("NOW RELEASE"), touch: true);
         Game.Until(() => Message().StartsWith("WELL DONE"));
         Assert.Equal(1, PlayerPrefs.GetInt("PLAYED_TUTORIAL"));
-        Assert.Equal(1, Game.Ach("TUTORIAL"));
+        Assert.Equal(1, Game.Achievement("TUTORIAL"));
         Game.Frames(2);
         Assert.Contains(Level.Elements, e => e.Type == LevelElement.ElementType.MovingBlock);
     }
@@ -108,8 +108,8 @@ public class JobTests
         Assert.Equal(1, MarketingManager.GetInstance().InterstitialRequests);
         Assert.Equal("GAME OVER", PopupManager.Title);
         Assert.Equal(new[] { "NO", "$c|" + ConstantManager.COINS_SAVEME }, PopupManager.Buttons);
-        Assert.Equal(1, Game.Ach("GAMES_PLAYED"));
-        Assert.Equal((int)MainLogic.CurrentHeight, Game.Ach("SCROLLED_DISTANCE"));
+        Assert.Equal(1, Game.Achievement("GAMES_PLAYED"));
+        Assert.Equal((int)MainLogic.CurrentHeight, Game.Achievement("SCROLLED_DISTANCE"));
         int score = (int)MainLogic.Score;
         PopupManager.Press(0);
         Game.Frames(1);
@@ -130,7 +130,7 @@ public class JobTests
         Game.Frames(1);
         Assert.True(block == null);
         Assert.Equal(60 - ConstantManager.COINS_SAVEME, UserManager.GetCoins() - (int)MainLogic.Score);
-        Assert.Equal(1, Game.Ach("SAVE_ME"));
+        Assert.Equal(1, Game.Achievement("SAVE_ME"));
         Assert.False(GameScene.Player.IsDying());
         float height = MainLogic.CurrentHeight;
         Game.Until(() => MainLogic.CurrentHeight > height + 1, 300);
