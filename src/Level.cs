@@ -226,7 +226,7 @@ public class Level : MonoBehaviour
                         int signX = template.transform.localScale.x < 0? -1 : 1;
                         int signY = template.transform.localScale.y < 0? -1 : 1;
 
-                        elem.ShapeTemplate = m_arrShapeTemplates[templateName];
+                        elem.ShapeTemplate = template;
                         Vector2 scale = elem.transform.localScale;
                         elem.transform.localScale = new Vector2( scale.x * signX, scale.y * signY );
                     }
